@@ -544,7 +544,7 @@ namespace Ixlevia.Pagination
                 XmlNode root = xmlDoc.SelectSingleNode(GetString(7056));
 
                 XmlElement item = xmlDoc.CreateElement(GetString(8014));
-                item.SetAttribute(GetString(7072), Setxml.NextId(file).ToString());
+                item.SetAttribute(GetString(7072), Setxml.Xid(file).ToString());
 
                 XmlElement userNode = xmlDoc.CreateElement(GetString(7080));
                 userNode.InnerText = Tong.Jia(user);
@@ -648,7 +648,7 @@ namespace Ixlevia.Pagination
                 html.Append(GetString(8826) + content + GetString(3272));
                 html.Append(GetString(8966));
                 html.Append(GetString(1686));
-                html.Append(GetString(9068) + id.ToString() + GetString(9130) + Tong.Jie(user) + GetString(9136));
+                html.Append(GetString(9068) + id.ToString() + GetString(9130) + user + GetString(9136));
             }
             catch (Exception error)
             {
@@ -696,7 +696,7 @@ namespace Ixlevia.Pagination
 
         private static string GetString(int id)
         {
-            return BootstrapHost.ResourceLocator.HHemcJ8jd(id);
+            return BootstrapHost.ResourceLocator.GetString(id);
         }
     }
 }

@@ -216,7 +216,7 @@ namespace Ixlevia.Pagination._Common
 
         private static string GetString(int id)
         {
-            return BootstrapHost.ResourceLocator.HHemcJ8jd(id);
+            return BootstrapHost.ResourceLocator.GetString(id);
         }
     }
 
