@@ -221,7 +221,7 @@ namespace Ixlevia.Pagination
 
                 html.Append(GetString(2862));
                 html.Append(GetString(2750));
-                html.Append(GetString(3464) + name + GetString(3522));
+                html.Append(GetString(3464) + Server.HtmlEncode(name) + GetString(3522));
                 html.Append(GetString(2944));
                 Response.Write(html.ToString());
             }
@@ -230,7 +230,7 @@ namespace Ixlevia.Pagination
                 Tong.AppendStyle(GetString(3452));
                 StringBuilder html = new StringBuilder();
                 string content = Setxml.Getxmlname(name);
-                html.Append(GetString(3560) + name + GetString(3694));
+                html.Append(GetString(3560) + Server.HtmlEncode(name) + GetString(3694));
                 html.Append(GetString(3702) + content + GetString(3272));
                 html.Append(GetString(3308));
                 html.Append(GetString(828));

@@ -1,4 +1,7 @@
 using System;
+using System.Net;
+using System.Text;
+using System.Threading;
 using ixlevia.cc.caiji;
 using Ixlevia.Pagination._Common;
 using Xunit;
@@ -36,6 +39,9 @@ namespace Ixlevia.Pagination.Tests
             string last = Tong.QPage("u", 100, 10);
             Assert.Contains("href=\"u9\"  title=\"上一页\"", last);
             Assert.Contains("href=\"u10\"  title=\"下一页\"", last);
+
+            string eighth = Tong.QPage("u", 100, 8);
+            Assert.Contains("<li><a href=u6>6</a></li> <li><a href=u7>7</a></li> <li class='active'><span>8</span></li>", eighth);
         }
 
         [Fact]
@@ -46,8 +52,40 @@ namespace Ixlevia.Pagination.Tests
             Assert.StartsWith("<ul><li>a</ul><a href='/x' target='_blank'>y</a><img src='p.png' />" + DateTime.Now.ToString("yyyy-MM-dd") + "<ul>", html);
             Assert.Contains("SOSO('baidu')", html);
 
+            Assert.Equal("<a href='/s?q=it&#39;s' target='_blank'>b</a>[url=javascript:void(0)]c[/url]", Tong.ProcessContent("[url=/s?q=it's]b[/url][url=javascript:void(0)]c[/url]"));
+
             CmsConfig.Base.OpenApi = 0;
             Assert.Equal("", Tong.ProcessContent("[ac0]"));
+        }
+
+        [Fact]
+        public void ProcessContentListsTheEpisodesOfEachVideo()
+        {
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:8095/");
+            listener.Start();
+            new Thread(() =>
+            {
+                byte[] body = Encoding.UTF8.GetBytes("{\"fl\":{\"fi\":[{\"cname\":\"one\"},{\"cname\":\"two\"}]}}");
+                try
+                {
+                    while (true)
+                    {
+                        HttpListenerContext context = listener.GetContext();
+                        context.Response.OutputStream.Write(body, 0, body.Length);
+                        context.Response.Close();
+                    }
+                }
+                catch (Exception)
+                {
+                }
+            }) { IsBackground = true }.Start();
+            Tong.CaiJiUrl = "http://127.0.0.1:8095";
+            Assert.Equal("ERR", Tong.FetchPage(Tong.CaiJiUrl, "s9382"));
+            Assert.Equal("ERR", Tong.FetchPage(Tong.CaiJiUrl, "s9382"));
+            string html = Tong.ProcessContent("ac1_2_shd_v0a");
+            listener.Stop();
+            Assert.Equal("ac1_2_shd_v0a<p class=\"lead play-link\"><a href=\"2\">shd</a>集1_one</p><p class=\"lead play-link\"><a href=\"2\">shd</a>集2_two</p>", html);
         }
 
         [Fact]

@@ -109,10 +109,20 @@ namespace Ixlevia.Pagination.Tests
         {
             LogIn();
             Page("Admin.aspx?s10=s124&s3440=s10128&s2800=s2800", "s2820=first");
-            Assert.Contains("s2862", Page("Admin.aspx?s10=s124&s3440=s10128&s2800=s2800", "s2820=" + Uri.EscapeDataString("[url=/a]首页[/url][PRICE]")));
-            Assert.Equal("[url=/a]首页[/url][PRICE]", Tong.Jie(Setting("s10128")));
-            Assert.Contains("s3702[url=/a]首页[/url][PRICE]s3272", Page("Admin.aspx?s10=s124&s3440=s10128"));
-            Assert.Contains("<a href='/a' target='_blank'>首页</a>points", Page("Default.aspx"));
+            const string template = "<p>[url=/a]首页[/url][PRICE]</p>";
+            Assert.Contains("s2862", Page("Admin.aspx?s10=s124&s3440=s10128&s2800=s2800", "s2820=" + Uri.EscapeDataString(template)));
+            Assert.Equal(template, Tong.Jie(Setting("s10128")));
+            Assert.Contains("s3702" + template + "s3272", Page("Admin.aspx?s10=s124&s3440=s10128"));
+            Assert.Contains("<p><a href='/a' target='_blank'>首页</a>points</p>", Page("Default.aspx"));
+            Assert.Contains("s3560say &quot;hi&quot;s3694", Page("Admin.aspx?s10=s124&s3440=" + Uri.EscapeDataString("say \"hi\"")));
+        }
+
+        [Fact]
+        public void OwnArticleEditFormForAMissingId()
+        {
+            LogIn();
+            File.WriteAllText(Path.Combine(Dir, "s4098"), "<settings></settings>");
+            Assert.Contains("s90685s9130s8478s9136", Page("Admin.aspx?s10=s104&s4130=s4212&s7072=5"));
         }
 
         [Fact]

@@ -102,10 +102,10 @@ namespace Ixlevia.Pagination._Common
             long begin = Pno - 2;
             long pagecount2 = 0; //页面左右临时偏移量
 
-            //页码小于等于偏移量时
-            if ((begin + 1) > (i + 1))
+            //页码距尾页小于偏移量时，向前补足页码
+            if ((Pno + i) > pagecount)
             {
-                i4 = (Int32)(begin - i);
+                i4 = 1;
                 i = (int)(i * 2 - i4);
             }
             if (Pno == 1)
@@ -114,7 +114,7 @@ namespace Ixlevia.Pagination._Common
             }
             else
             {
-                if (end2 >= Pno)
+                if ((Pno + i) <= pagecount)
                 {
                     begin = Pno - i;
                 }
@@ -250,20 +250,20 @@ namespace Ixlevia.Pagination._Common
             str = str.Replace("[/sVIP]", "<u>会员可看</u>");
             str = str.Replace("[PRICE]", FrameworkContext.PointName);
             str = str.Replace("[INFOPRICE]", "0");
-            str = Regex.Replace(str, @"\[url=(.*?)\](.*?)\[\/url\]", "<a href='$1' target='_blank'>$2</a>");
+            str = Regex.Replace(str, @"\[url=(?=[^:\]]*[/?#\]]|(?i:https?|ftp|mailto):)(.*?)\](.*?)\[\/url\]", m => "<a href='" + HttpUtility.HtmlEncode(m.Groups[1].Value) + "' target='_blank'>" + m.Groups[2].Value + "</a>");
             str = str.Replace("[QQ]", "<a href='http://wpa.qq.com/msgrd?v=3&uin=" + QQ() + "&site=portal.example&menu=yes' target='_blank'><img border='0' src='http://wpa.qq.com/pa?p=2:" + QQ() + ":53' alt='QQ交谈'/></a>");
-            str = Regex.Replace(str, @"\[img\](.*?)\[\/img\]", "<img src='$1' />");
-            str = str.Replace("[img=L]", "<p class=\"text-align: left;\">");
+            str = Regex.Replace(str, @"\[img\](?=[^:\[]*[/?#\[]|(?i:https?):)(.*?)\[\/img\]", m => "<img src='" + HttpUtility.HtmlEncode(m.Groups[1].Value) + "' />");
+            str = str.Replace("[img=L]", "<p style=\"text-align: left;\">");
             str = str.Replace("[/img=L]", "</p>");
-            str = str.Replace("[img=R]", "<p class=\"text-align: right;\">");
+            str = str.Replace("[img=R]", "<p style=\"text-align: right;\">");
             str = str.Replace("[/img=R]", "</P>");
-            str = str.Replace("[img=C]", "<p class=\"text-align: center;\">");
+            str = str.Replace("[img=C]", "<p style=\"text-align: center;\">");
             str = str.Replace("[/img=C]", "</P>");
             str = str.Replace("[DATE]", dt.ToString("yyyy-MM-dd"));
             try
             {
 
-                Regex r = new Regex(@"ac\d+", RegexOptions.Singleline);
+                Regex r = new Regex(@"(?<=ac)\d+_\d+_[0-9A-Za-z]+_[0-9A-Za-z]+", RegexOptions.Singleline);
 
                 MatchCollection lst = r.Matches(str);
 
@@ -283,21 +283,21 @@ namespace Ixlevia.Pagination._Common
                                 try
                                 {
 
-                                    string myString = FetchPage(CaiJiUrl + "/http://vv.video.qq.com/checktp?otype=json&vid=" + s[3] + "&defn=" + s[2] + "&platform=10506", "");
+                                    string myString = FetchPage(CaiJiUrl + "/http://vv.video.qq.com/checktp?otype=json&vid=" + s[3] + "&defn=" + s[2] + "&platform=10506", "utf-8");
                                     JObject objects = (JObject)JsonConvert.DeserializeObject(myString);
                                     JArray Patterns = (JArray)JsonConvert.DeserializeObject(objects["fl"]["fi"].ToString());
                                     for (int p = 0; p < Patterns.Count; p++)
                                     {
                                         if (Patterns.Count > 1)
                                         {
-                                            str = str + "<p class=\"lead play-link\"><a href=\"" + s[1] + "\">" + s[2] + "<a>集" + (p + 1) + "_" + (Patterns[p]["cname"]) + "</p>";
+                                            str = str + "<p class=\"lead play-link\"><a href=\"" + s[1] + "\">" + s[2] + "</a>集" + (p + 1) + "_" + (Patterns[p]["cname"]) + "</p>";
                                         }
                                     }
 
                                 }
                                 catch (Exception xe)
                                 {
-                                    str = str + xe;
+                                    str = str + xe.Message;
                                 }
 
 
@@ -367,16 +367,18 @@ namespace Ixlevia.Pagination._Common
             string html = "";
             try
             {
-                ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls;
+                ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                 HttpWebRequest myHttpWebRequest = (HttpWebRequest)WebRequest.Create(url);
                 myHttpWebRequest.Timeout = 3000;
                 myHttpWebRequest.ProtocolVersion = HttpVersion.Version11;
                 myHttpWebRequest.UserAgent = "User-Agent: Mozilla/4.0 (compatible; MSIE 8.0; Windows NT 5.1; Trident/4.0)";
                 myHttpWebRequest.Headers.Add("Accept-Encoding", "gzip");
                 myHttpWebRequest.AutomaticDecompression = DecompressionMethods.GZip;
-                var myWebResponse = myHttpWebRequest.GetResponse();
-                StreamReader streamReader = new StreamReader(myWebResponse.GetResponseStream(), Encoding.GetEncoding(bianma));
-                html = streamReader.ReadToEnd();
+                using (var myWebResponse = myHttpWebRequest.GetResponse())
+                using (StreamReader streamReader = new StreamReader(myWebResponse.GetResponseStream(), Encoding.GetEncoding(bianma)))
+                {
+                    html = streamReader.ReadToEnd();
+                }
             }
             catch
             {
@@ -394,9 +396,9 @@ namespace Ixlevia.Pagination._Common
                 int j = str.IndexOf(js);
                 functionReturnValue = str.Substring(i, j - i);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                functionReturnValue = ex.ToString();
+                functionReturnValue = "";
             }
             return functionReturnValue;
         }
