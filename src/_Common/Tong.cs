@@ -86,7 +86,6 @@ namespace Ixlevia.Pagination._Common
             //中间页码
             int j = 1;
             //i为当前页偏移页数=当前页前后有几个页码按钮
-            long end2 = pagecount / 2;
             int i4 = 0;
             long max = pagecount;
 
