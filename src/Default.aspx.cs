@@ -14,19 +14,19 @@ namespace Ixlevia.Pagination
         {
             string pan = Request.QueryString[LookupString(10)];
             //列表
-            if (pan == LookupString(9266)) { List1(); return; }
+            if (pan == LookupString(9266)) { List(); return; }
             //查看页
             if (pan == LookupString(9278)) { View(); return; }
             //搜索栏目
             if (pan == LookupString(9290)) { Search(); return; }
             //显示bm表格栏目
             if (pan == LookupString(9306)) { BuildDetailTable(); return; }
-            if (pan == LookupString(104)) { ReadXmlConfig(); return; }
+            if (pan == LookupString(104)) { Own(); return; }
             //首页
             Index();
         }
 
-        protected void List1()
+        protected void List()
         {
             int p1; int p2;
             int id = int.TryParse(Request.QueryString[LookupString(9314)], out p1) ? p1 : 0;
@@ -35,7 +35,7 @@ namespace Ixlevia.Pagination
             string nrlb = Tong.FetchPage(string.Concat(new string[] { Tong.CaiJiUrl, LookupString(9324), Tong.Type, LookupString(9368), id.ToString() }), LookupString(9382));
             string title = LookupString(9396);
             string pager = "";
-            StringBuilder Ricerca = new StringBuilder();
+            StringBuilder html = new StringBuilder();
             if (nrlb != LookupString(9410))
             {
                 try
@@ -47,7 +47,7 @@ namespace Ixlevia.Pagination
                     JArray rpJsonArr = (JArray)JsonConvert.DeserializeObject(jarr[LookupString(9432)].ToString());
                     if (rpJsonArr.Count == 0)
                     {
-                        Ricerca.Append(LookupString(9450));
+                        html.Append(LookupString(9450));
                     }
                     else
                     {
@@ -61,26 +61,26 @@ namespace Ixlevia.Pagination
                             if (count >= first && count <= last)
                             {
                                 number++;
-                                Ricerca.Append(string.Concat(LookupString(9472), number.ToString(), LookupString(7094)));
-                                Ricerca.Append(string.Concat(new string[] { LookupString(9484), item[LookupString(9546)].ToString(), LookupString(9554), id.ToString(), LookupString(9568), Tong.BaseUrl, LookupString(9582), item[LookupString(7080)].ToString(), LookupString(7256) }));
-                                Ricerca.Append(LookupString(9590));
+                                html.Append(string.Concat(LookupString(9472), number.ToString(), LookupString(7094)));
+                                html.Append(string.Concat(new string[] { LookupString(9484), item[LookupString(9546)].ToString(), LookupString(9554), id.ToString(), LookupString(9568), Tong.BaseUrl, LookupString(9582), item[LookupString(7080)].ToString(), LookupString(7256) }));
+                                html.Append(LookupString(9590));
                             }
                         }
                     }
                     pager = Tong.QPage(string.Concat(new string[] { LookupString(9614), id.ToString(), LookupString(9568), Tong.BaseUrl, LookupString(9658) }), total, p);
                 }
-                catch (Exception ex51)
+                catch (Exception ex)
                 {
-                    Ricerca.Append(ex51.Message);
+                    html.Append(ex.Message);
                 }
             }
             else
             {
-                Ricerca.Append(LookupString(9664));
+                html.Append(LookupString(9664));
             }
-            string prid = Tong.ProcessContent(Setxml.Getxmlname(LookupString(9690)).Replace(LookupString(9708), title).Replace(LookupString(9726), pager).Replace(LookupString(9740), Ricerca.ToString()));
+            string page = Tong.ProcessContent(Setxml.Getxmlname(LookupString(9690)).Replace(LookupString(9708), title).Replace(LookupString(9726), pager).Replace(LookupString(9740), html.ToString()));
             Tong.AppendStyle(title);
-            Response.Write(prid);
+            Response.Write(page);
             Tong.WriteFooter();
         }
 
@@ -91,7 +91,7 @@ namespace Ixlevia.Pagination
             int p = int.TryParse(Request.QueryString[LookupString(9754)], out p2) ? p2 : 1;
             //读取内容返回结果给nrlb变量
             string nrlb = Tong.FetchPage(string.Concat(new string[] { Tong.CaiJiUrl, LookupString(9764), Tong.Type, LookupString(9814), id.ToString(), LookupString(9368), p.ToString() }), LookupString(9382));
-            StringBuilder Ricerca = new StringBuilder();
+            StringBuilder html = new StringBuilder();
             string title = LookupString(9826);
             string xiayiji = "";
             string shangyiji = "";
@@ -101,7 +101,7 @@ namespace Ixlevia.Pagination
                 {
                     JObject jarr = (JObject)JsonConvert.DeserializeObject(nrlb);
                     title = jarr[LookupString(7080)].ToString();
-                    Ricerca.Append(string.Concat(jarr[LookupString(9432)].ToString(), LookupString(3846)));
+                    html.Append(string.Concat(jarr[LookupString(9432)].ToString(), LookupString(3846)));
                     JObject shang = (JObject)JsonConvert.DeserializeObject(jarr[LookupString(9840)].ToString());
                     if (shang[LookupString(9546)].ToString() != LookupString(9850))
                     {
@@ -113,37 +113,37 @@ namespace Ixlevia.Pagination
                         xiayiji = string.Concat(new string[] { LookupString(9978), xia[LookupString(9546)].ToString(), LookupString(9554), p.ToString(), LookupString(9568), Tong.BaseUrl, LookupString(3694), xia[LookupString(7080)].ToString(), LookupString(9932) });
                     }
                 }
-                catch (Exception ex2)
+                catch (Exception ex)
                 {
                     title = LookupString(10054);
-                    Ricerca.Append(ex2.Message);
+                    html.Append(ex.Message);
                 }
             }
             else
             {
                 title = LookupString(10054);
-                Ricerca.Append(LookupString(9664));
+                html.Append(LookupString(9664));
             }
-            string prid1 = Tong.ProcessContent(Setxml.Getxmlname(LookupString(10062)).Replace(LookupString(9708), title).Replace(LookupString(10080), xiayiji).Replace(LookupString(10096), shangyiji).Replace(LookupString(10112), p.ToString()).Replace(LookupString(9740), Ricerca.ToString()));
+            string page = Tong.ProcessContent(Setxml.Getxmlname(LookupString(10062)).Replace(LookupString(9708), title).Replace(LookupString(10080), xiayiji).Replace(LookupString(10096), shangyiji).Replace(LookupString(10112), p.ToString()).Replace(LookupString(9740), html.ToString()));
             Tong.AppendStyle(title);
-            Response.Write(prid1);
+            Response.Write(page);
             Tong.WriteFooter();
         }
 
         //显示内容页面
         protected void Index()
         {
-            StringBuilder Ricerca = new StringBuilder();
-            Ricerca.Append(Tong.ProcessContent(Setxml.Getxmlname(LookupString(10128))));
+            StringBuilder html = new StringBuilder();
+            html.Append(Tong.ProcessContent(Setxml.Getxmlname(LookupString(10128))));
             Tong.AppendStyle(Setxml.Getxmlname(LookupString(1530), LookupString(866)));
-            Response.Write(Ricerca.ToString());
+            Response.Write(html.ToString());
             Tong.WriteFooter();
         }
 
         protected void Search()
         {
             string key = string.IsNullOrEmpty(Request.Form[LookupString(10140)]) ? "" : Request.Form[LookupString(10140)];
-            StringBuilder Ricerca = new StringBuilder();
+            StringBuilder html = new StringBuilder();
             if (!string.IsNullOrEmpty(key))
             {
                 string c = Tong.FetchPage(string.Concat(new string[] { Tong.CaiJiUrl, LookupString(10152), Tong.Type, LookupString(10200), Uri.EscapeDataString(key) }), LookupString(9382));
@@ -154,7 +154,7 @@ namespace Ixlevia.Pagination
                         JArray rpJsonArr = (JArray)JsonConvert.DeserializeObject(c);
                         if (rpJsonArr.Count == 0)
                         {
-                            Ricerca.Append(LookupString(10216));
+                            html.Append(LookupString(10216));
                         }
                         else
                         {
@@ -162,75 +162,75 @@ namespace Ixlevia.Pagination
                             for (int s = 0; s < rpJsonArr.Count; s++)
                             {
                                 number++;
-                                Ricerca.Append(string.Concat(LookupString(9472), number.ToString(), LookupString(7094)));
+                                html.Append(string.Concat(LookupString(9472), number.ToString(), LookupString(7094)));
                                 JToken link = rpJsonArr[s][LookupString(9546)];
                                 JToken listId = rpJsonArr[s][LookupString(9314)];
                                 JToken name = rpJsonArr[s][LookupString(10250)];
-                                Ricerca.Append(string.Concat(new string[] { LookupString(9484), link == null ? null : link.ToString(), LookupString(9554), listId == null ? null : listId.ToString(), LookupString(9568), Tong.BaseUrl, LookupString(9582), name == null ? null : name.ToString(), LookupString(7256) }));
-                                Ricerca.Append(LookupString(9590));
+                                html.Append(string.Concat(new string[] { LookupString(9484), link == null ? null : link.ToString(), LookupString(9554), listId == null ? null : listId.ToString(), LookupString(9568), Tong.BaseUrl, LookupString(9582), name == null ? null : name.ToString(), LookupString(7256) }));
+                                html.Append(LookupString(9590));
                             }
                         }
                     }
-                    catch (Exception ex10005)
+                    catch (Exception ex)
                     {
-                        Ricerca.Append(ex10005.Message);
+                        html.Append(ex.Message);
                     }
                 }
                 else
                 {
-                    Ricerca.Append(LookupString(9664));
+                    html.Append(LookupString(9664));
                 }
             }
             else
             {
-                Ricerca.Append("");
+                html.Append("");
             }
-            string prid = Tong.ProcessContent(Setxml.Getxmlname(LookupString(9290)).Replace(LookupString(9708), LookupString(10264)).Replace(LookupString(9740), Ricerca.ToString()));
+            string page = Tong.ProcessContent(Setxml.Getxmlname(LookupString(9290)).Replace(LookupString(9708), LookupString(10264)).Replace(LookupString(9740), html.ToString()));
             Tong.AppendStyle(LookupString(10264));
-            Response.Write(prid);
+            Response.Write(page);
             Tong.WriteFooter();
         }
 
         protected void BuildDetailTable()
         {
             string title = LookupString(10280);
-            StringBuilder Ricerca = new StringBuilder();
+            StringBuilder html = new StringBuilder();
             string[] values = new string[] { LookupString(9850), LookupString(9850), LookupString(9850), LookupString(9850), LookupString(9850), LookupString(9850), LookupString(9850), LookupString(9850), LookupString(9850), LookupString(9850), LookupString(9850), LookupString(10298) };
             try
             {
                 string c = Tong.FetchPage(string.Concat(Tong.CaiJiUrl, LookupString(10308), DateTime.Now.ToString(LookupString(10344))), LookupString(9382));
                 JObject jarr = (JObject)JsonConvert.DeserializeObject(c);
-                string[] qqq1 = jarr[LookupString(10382)].ToString().Split(new char[] { ',' });
-                for (int i = 0; i < 12; i++)
+                string[] parts = jarr[LookupString(10382)].ToString().Split(',');
+                for (int i = 0; i < values.Length; i++)
                 {
-                    values[i] = qqq1[i];
+                    values[i] = parts[i];
                 }
             }
             catch
             {
             }
-            Ricerca.Append(LookupString(10394));
-            Ricerca.Append(LookupString(10426));
-            Ricerca.Append(string.Concat(LookupString(10460), DateTime.Now.ToString(LookupString(10474)), LookupString(3846)));
-            Ricerca.Append(string.Concat(values[0], LookupString(10494)));
-            Ricerca.Append(string.Concat(new string[] { values[1], LookupString(10522), values[2], LookupString(10522), values[3], LookupString(10522), values[4], LookupString(10522), values[5], LookupString(10522), values[6], LookupString(3846) }));
-            Ricerca.Append(string.Concat(LookupString(10528), values[7], LookupString(3846)));
-            Ricerca.Append(LookupString(10538));
-            Ricerca.Append(string.Concat(new string[] { values[8], LookupString(10588), values[9], LookupString(10604), values[10], LookupString(10610), values[11], LookupString(10618) }));
-            Ricerca.Append(LookupString(10648));
-            Ricerca.Append(string.Concat(LookupString(10694), Tong.BaseUrl, LookupString(3694)));
-            string prid = Tong.ProcessContent(Setxml.Getxmlname(LookupString(10836)).Replace(LookupString(9708), title).Replace(LookupString(9740), Ricerca.ToString()));
+            html.Append(LookupString(10394));
+            html.Append(LookupString(10426));
+            html.Append(string.Concat(LookupString(10460), DateTime.Now.ToString(LookupString(10474)), LookupString(3846)));
+            html.Append(string.Concat(values[0], LookupString(10494)));
+            html.Append(string.Concat(new string[] { values[1], LookupString(10522), values[2], LookupString(10522), values[3], LookupString(10522), values[4], LookupString(10522), values[5], LookupString(10522), values[6], LookupString(3846) }));
+            html.Append(string.Concat(LookupString(10528), values[7], LookupString(3846)));
+            html.Append(LookupString(10538));
+            html.Append(string.Concat(new string[] { values[8], LookupString(10588), values[9], LookupString(10604), values[10], LookupString(10610), values[11], LookupString(10618) }));
+            html.Append(LookupString(10648));
+            html.Append(string.Concat(LookupString(10694), Tong.BaseUrl, LookupString(3694)));
+            string page = Tong.ProcessContent(Setxml.Getxmlname(LookupString(10836)).Replace(LookupString(9708), title).Replace(LookupString(9740), html.ToString()));
             Tong.AppendStyle(title);
-            Response.Write(prid);
+            Response.Write(page);
             Tong.WriteFooter();
         }
 
-        protected void ReadXmlConfig()
+        protected void Own()
         {
             string title = LookupString(8478);
             int p1;
             int id = int.TryParse(Request.QueryString[LookupString(7072)], out p1) ? p1 : 0;
-            StringBuilder Ricerca = new StringBuilder();
+            StringBuilder html = new StringBuilder();
             try
             {
                 string file = LookupString(4098);
@@ -241,21 +241,21 @@ namespace Ixlevia.Pagination
                 if (node != null)
                 {
                     title = Tong.Jie(node.SelectSingleNode(LookupString(7080)).InnerText);
-                    Ricerca.Append(Tong.Jie(node.SelectSingleNode(LookupString(2820)).InnerText));
+                    html.Append(Tong.Jie(node.SelectSingleNode(LookupString(2820)).InnerText));
                 }
                 else
                 {
                     title = LookupString(8478);
-                    Ricerca.Append(LookupString(10850));
+                    html.Append(LookupString(10850));
                 }
             }
-            catch (Exception ex1)
+            catch (Exception ex)
             {
-                Ricerca.Append(ex1.Message);
+                html.Append(ex.Message);
             }
-            string prid = Tong.ProcessContent(Setxml.Getxmlname(LookupString(104)).Replace(LookupString(9708), title).Replace(LookupString(9740), Ricerca.ToString()));
+            string page = Tong.ProcessContent(Setxml.Getxmlname(LookupString(104)).Replace(LookupString(9708), title).Replace(LookupString(9740), html.ToString()));
             Tong.AppendStyle(title);
-            Response.Write(prid);
+            Response.Write(page);
             Tong.WriteFooter();
         }
 
