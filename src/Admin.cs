@@ -17,7 +17,7 @@ namespace Ixlevia.Pagination
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            string name = Setxml.Getxmlname(GetString(0));
+            string token = Setxml.Getxmlname(GetString(0));
             string c = Request.QueryString[GetString(10)];
 
             if (c == GetString(18))
@@ -37,7 +37,7 @@ namespace Ixlevia.Pagination
             {
                 Response.Redirect(url + GetString(70), true);
             }
-            else if (Session[GetString(56)].ToString() != name)
+            else if (Session[GetString(56)].ToString() != token)
             {
                 Response.Redirect(url + GetString(70), true);
             }
@@ -59,7 +59,7 @@ namespace Ixlevia.Pagination
             }
             else if (c == GetString(160))
             {
-                RenderPanel();
+                Logout();
             }
             else if (c == GetString(124))
             {
@@ -130,10 +130,10 @@ namespace Ixlevia.Pagination
                     html.Append(GetString(1244));
                     string token = Tong.ComputeMd5(16, DateTime.Now.Ticks.ToString());
                     Session[GetString(56)] = token;
-                    XmlItem m_ = new XmlItem();
-                    m_.Name = GetString(0);
-                    m_.Content = Tong.Jia(token);
-                    Setxml.Stexml(m_, Path);
+                    XmlItem item = new XmlItem();
+                    item.Name = GetString(0);
+                    item.Content = Tong.Jia(token);
+                    Setxml.Stexml(item, Path);
                 }
             }
 
@@ -214,10 +214,10 @@ namespace Ixlevia.Pagination
                 StringBuilder html = new StringBuilder();
                 string content = Request.Form[GetString(2820)];
 
-                XmlItem m_ = new XmlItem();
-                m_.Name = name;
-                m_.Content = Tong.Jia(content);
-                Setxml.Stexml(m_, Path);
+                XmlItem item = new XmlItem();
+                item.Name = name;
+                item.Content = Tong.Jia(content);
+                Setxml.Stexml(item, Path);
 
                 html.Append(GetString(2862));
                 html.Append(GetString(2750));
@@ -314,12 +314,12 @@ namespace Ixlevia.Pagination
             Response.Write(html.ToString());
             Tong.WriteFooter();
         }
-        protected void RenderPanel()
+        protected void Logout()
         {
-            string b = Request.QueryString[GetString(2800)];
+            string save = Request.QueryString[GetString(2800)];
             Tong.AppendStyle(GetString(5296));
 
-            if (b == GetString(2800))
+            if (save == GetString(2800))
             {
                 Session[GetString(56)] = null;
                 StringBuilder html = new StringBuilder();
@@ -491,10 +491,10 @@ namespace Ixlevia.Pagination
                     {
                         number++;
                         string id = nodes[i].Attributes[GetString(7072)].Value;
-                        string user = nodes[i].SelectSingleNode(GetString(7080)).InnerText;
+                        string title = nodes[i].SelectSingleNode(GetString(7080)).InnerText;
                         html.Append(number.ToString() + GetString(7094));
                         html.Append(GetString(7100) + id + GetString(7170));
-                        html.Append(GetString(7190) + id + GetString(3694) + Tong.Jie(user) + GetString(7256));
+                        html.Append(GetString(7190) + id + GetString(3694) + Tong.Jie(title) + GetString(7256));
                         html.Append(GetString(3846));
                     }
                 }
@@ -532,7 +532,7 @@ namespace Ixlevia.Pagination
         }
         private void AddItem(string file)
         {
-            string user = Request.Form[GetString(7080)];
+            string title = Request.Form[GetString(7080)];
             string content = Request.Form[GetString(2820)];
             Tong.AppendStyle(GetString(7334));
             StringBuilder html = new StringBuilder();
@@ -546,9 +546,9 @@ namespace Ixlevia.Pagination
                 XmlElement item = xmlDoc.CreateElement(GetString(8014));
                 item.SetAttribute(GetString(7072), Setxml.Xid(file).ToString());
 
-                XmlElement userNode = xmlDoc.CreateElement(GetString(7080));
-                userNode.InnerText = Tong.Jia(user);
-                item.AppendChild(userNode);
+                XmlElement titleNode = xmlDoc.CreateElement(GetString(7080));
+                titleNode.InnerText = Tong.Jia(title);
+                item.AppendChild(titleNode);
 
                 XmlElement contentNode = xmlDoc.CreateElement(GetString(2820));
                 contentNode.InnerText = Tong.Jia(content);
@@ -631,24 +631,24 @@ namespace Ixlevia.Pagination
                 xmlDoc.XmlResolver = null;
                 xmlDoc.Load(Server.MapPath(file));
                 XmlNode node = xmlDoc.SelectSingleNode(GetString(8430) + id.ToString() + GetString(8470));
-                string user = "";
+                string title = "";
                 string content = "";
                 if (node != null)
                 {
-                    user = Tong.Jie(node.SelectSingleNode(GetString(7080)).InnerText);
+                    title = Tong.Jie(node.SelectSingleNode(GetString(7080)).InnerText);
                     content = Tong.Jie(node.SelectSingleNode(GetString(2820)).InnerText);
                 }
                 else
                 {
-                    user = GetString(8478);
+                    title = GetString(8478);
                     content = GetString(8478);
                 }
                 html.Append(GetString(8492) + id.ToString() + GetString(3694));
-                html.Append(GetString(8632) + user + GetString(8768));
+                html.Append(GetString(8632) + title + GetString(8768));
                 html.Append(GetString(8826) + content + GetString(3272));
                 html.Append(GetString(8966));
                 html.Append(GetString(1686));
-                html.Append(GetString(9068) + id.ToString() + GetString(9130) + user + GetString(9136));
+                html.Append(GetString(9068) + id.ToString() + GetString(9130) + title + GetString(9136));
             }
             catch (Exception error)
             {
@@ -662,7 +662,7 @@ namespace Ixlevia.Pagination
         }
         private void SaveItem(string file)
         {
-            string user = Request.Form[GetString(7080)];
+            string title = Request.Form[GetString(7080)];
             string content = Request.Form[GetString(2820)];
             int id;
             if (!int.TryParse(Request.QueryString[GetString(7072)], out id))
@@ -677,7 +677,7 @@ namespace Ixlevia.Pagination
                 xmlDoc.XmlResolver = null;
                 xmlDoc.Load(HttpContext.Current.Server.MapPath(file));
                 XmlNode node = xmlDoc.SelectSingleNode(GetString(8430) + id.ToString() + GetString(8470));
-                node.SelectSingleNode(GetString(7080)).InnerText = Tong.Jia(user);
+                node.SelectSingleNode(GetString(7080)).InnerText = Tong.Jia(title);
                 node.SelectSingleNode(GetString(2820)).InnerText = Tong.Jia(content);
                 xmlDoc.Save(HttpContext.Current.Server.MapPath(file));
                 html.Append(GetString(6860));
