@@ -130,14 +130,14 @@ namespace Ixlevia.Pagination._Common
                 return;
             }
             XmlDocument doc = new XmlDocument();
-            XmlNode REference = doc.CreateNode(GetString(10938), GetString(10948), null);
-            doc.AppendChild(REference);
-            XmlElement rootText = doc.CreateElement("", "settings", "");
+            XmlNode prolog = doc.CreateNode(GetString(10938), GetString(10948), null);
+            doc.AppendChild(prolog);
+            XmlElement root = doc.CreateElement("", "settings", "");
             // The empty text node makes the saved root an open and close tag pair rather than a
             // self-closing one.
             XmlText text = doc.CreateTextNode("");
-            rootText.AppendChild(text);
-            doc.AppendChild(rootText);
+            root.AppendChild(text);
+            doc.AppendChild(root);
             doc.Save(HttpContext.Current.Server.MapPath(str));
         }
 
@@ -160,7 +160,7 @@ namespace Ixlevia.Pagination._Common
 
         public static int Xid(string str)
         {
-            int I = 0, nid = 0;
+            int last = 0, nid = 0;
             XmlNodeList list = null;
             XmlDocument doc;
             try
@@ -169,19 +169,19 @@ namespace Ixlevia.Pagination._Common
                 doc.Load(HttpContext.Current.Server.MapPath(str));
                 XmlNode root = doc.SelectSingleNode("settings");
                 list = root.ChildNodes;
-                I = Convert.ToInt32(list[list.Count - 1].Attributes.GetNamedItem(GetString(7072)).Value);
+                last = Convert.ToInt32(list[list.Count - 1].Attributes.GetNamedItem(GetString(7072)).Value);
             }
             catch
             {
             }
-            nid = I + 1;
+            nid = last + 1;
             return nid;
 
         }
 
         public static string Getxmlname(string str, string Name)
         {
-            string a = "";
+            string content = "";
             try
             {
                 XmlDocument doc = new XmlDocument();
@@ -190,13 +190,13 @@ namespace Ixlevia.Pagination._Common
                 XmlNode node = doc.SelectSingleNode("settings/setting[@name='" + Name + "']");
                 if (node != null)
                 {
-                    a = Tong.Jie(node.Attributes.GetNamedItem("content").Value).Replace("\\", "/");
+                    content = Tong.Jie(node.Attributes.GetNamedItem("content").Value).Replace("\\", "/");
                 }
             }
             catch
             { }
             // Any load or parse failure returns an empty string instead of throwing.
-            return a;
+            return content;
         }
 
         /// <summary>
