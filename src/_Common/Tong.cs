@@ -105,7 +105,7 @@ namespace Ixlevia.Pagination._Common
             if ((Pno + i) > pagecount)
             {
                 i4 = 1;
-                i = (int)(i * 2 - i4);
+                i = i * 2 - i4;
             }
             if (Pno == 1)
             {
@@ -208,9 +208,8 @@ namespace Ixlevia.Pagination._Common
             System.Security.Cryptography.MD5 md5 = new System.Security.Cryptography.MD5CryptoServiceProvider();
             try
             {
-                bool type = s == 16;
                 string result;
-                if (type)
+                if (s == 16)
                 {
                     result = System.BitConverter.ToString(md5.ComputeHash(System.Text.Encoding.GetEncoding("GB2312").GetBytes(str)), 4, 8).Replace("-", "");
                 }
@@ -344,8 +343,7 @@ namespace Ixlevia.Pagination._Common
         {
             var context = HttpContext.Current;
             var ip = context.Request.ServerVariables["HTTP_X_FORWARDED_FOR"];// 使用代理服务器后取得客户的IP地址  
-            bool CanBeParsed = string.IsNullOrEmpty(ip);
-            if (!CanBeParsed)
+            if (!string.IsNullOrEmpty(ip))
             {
                 ip = ip.Split(',')[0];
             }
