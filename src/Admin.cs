@@ -76,7 +76,7 @@ namespace Ixlevia.Pagination
         }
         protected void Login()
         {
-            Tong.AppendStyle(GetString(184));
+            Tong.WriteHeader(GetString(184));
             StringBuilder html = new StringBuilder();
             html.Append(GetString(196));
             html.Append(GetString(314));
@@ -99,7 +99,7 @@ namespace Ixlevia.Pagination
         }
         protected void Login_save()
         {
-            Tong.AppendStyle(GetString(184));
+            Tong.WriteHeader(GetString(184));
             StringBuilder html = new StringBuilder();
             string user = Request.Form[GetString(866)];
             string password = Request.Form[GetString(878)];
@@ -142,7 +142,7 @@ namespace Ixlevia.Pagination
         }
         protected void Index()
         {
-            Tong.AppendStyle(GetString(184));
+            Tong.WriteHeader(GetString(184));
             StringBuilder html = new StringBuilder();
             html.Append(GetString(1330));
             html.Append(GetString(1438) + Setxml.Getxmlname(GetString(1530), GetString(866)) + GetString(1558));
@@ -168,7 +168,7 @@ namespace Ixlevia.Pagination
 
             if (save == GetString(2800))
             {
-                Tong.AppendStyle(GetString(2808));
+                Tong.WriteHeader(GetString(2808));
                 StringBuilder html = new StringBuilder();
                 string content = Request.Form[GetString(2820)];
                 string file = Server.MapPath(GetString(2838));
@@ -181,7 +181,7 @@ namespace Ixlevia.Pagination
             }
             else
             {
-                Tong.AppendStyle(GetString(2808));
+                Tong.WriteHeader(GetString(2808));
                 StringBuilder html = new StringBuilder();
                 string file = Server.MapPath(GetString(2838));
                 string css;
@@ -210,7 +210,7 @@ namespace Ixlevia.Pagination
 
             if (save == GetString(2800))
             {
-                Tong.AppendStyle(GetString(3452));
+                Tong.WriteHeader(GetString(3452));
                 StringBuilder html = new StringBuilder();
                 string content = Request.Form[GetString(2820)];
 
@@ -227,7 +227,7 @@ namespace Ixlevia.Pagination
             }
             else
             {
-                Tong.AppendStyle(GetString(3452));
+                Tong.WriteHeader(GetString(3452));
                 StringBuilder html = new StringBuilder();
                 string content = Setxml.Getxmlname(name);
                 html.Append(GetString(3560) + Server.HtmlEncode(name) + GetString(3694));
@@ -284,7 +284,7 @@ namespace Ixlevia.Pagination
         protected void Help()
         {
             StringBuilder html = new StringBuilder();
-            Tong.AppendStyle(GetString(4246));
+            Tong.WriteHeader(GetString(4246));
             html.Append(GetString(4258));
             html.Append(GetString(4294));
             html.Append(GetString(4326));
@@ -317,7 +317,7 @@ namespace Ixlevia.Pagination
         protected void Logout()
         {
             string save = Request.QueryString[GetString(2800)];
-            Tong.AppendStyle(GetString(5296));
+            Tong.WriteHeader(GetString(5296));
 
             if (save == GetString(2800))
             {
@@ -345,7 +345,7 @@ namespace Ixlevia.Pagination
 
             if (save == GetString(2800))
             {
-                Tong.AppendStyle(GetString(5516));
+                Tong.WriteHeader(GetString(5516));
                 StringBuilder html = new StringBuilder();
                 string user = Request.Form[GetString(866)];
                 string password = Request.Form[GetString(878)];
@@ -407,7 +407,7 @@ namespace Ixlevia.Pagination
             }
             else
             {
-                Tong.AppendStyle(GetString(5516));
+                Tong.WriteHeader(GetString(5516));
                 StringBuilder html = new StringBuilder();
                 html.Append(GetString(6014));
                 html.Append(GetString(6136));
@@ -425,7 +425,7 @@ namespace Ixlevia.Pagination
         }
         protected void Setup()
         {
-            Tong.AppendStyle(GetString(6792));
+            Tong.WriteHeader(GetString(6792));
             StringBuilder html = new StringBuilder();
             string file = GetString(1530);
             Setxml.SiShouChunZai(file);
@@ -445,7 +445,7 @@ namespace Ixlevia.Pagination
 
         private void ListItems(string file)
         {
-            Tong.AppendStyle(GetString(6912));
+            Tong.WriteHeader(GetString(6912));
             StringBuilder html = new StringBuilder();
             html.Append(GetString(6924));
 
@@ -516,7 +516,7 @@ namespace Ixlevia.Pagination
         }
         private void ShowAddForm()
         {
-            Tong.AppendStyle(GetString(7334));
+            Tong.WriteHeader(GetString(7334));
             StringBuilder html = new StringBuilder();
             html.Append(GetString(7346));
             html.Append(GetString(7480));
@@ -534,7 +534,7 @@ namespace Ixlevia.Pagination
         {
             string title = Request.Form[GetString(7080)];
             string content = Request.Form[GetString(2820)];
-            Tong.AppendStyle(GetString(7334));
+            Tong.WriteHeader(GetString(7334));
             StringBuilder html = new StringBuilder();
             try
             {
@@ -576,7 +576,7 @@ namespace Ixlevia.Pagination
             {
                 id = 0;
             }
-            Tong.AppendStyle(GetString(8138));
+            Tong.WriteHeader(GetString(8138));
             StringBuilder html = new StringBuilder();
             html.Append(GetString(8150));
             html.Append(GetString(8180));
@@ -595,7 +595,7 @@ namespace Ixlevia.Pagination
             {
                 id = 0;
             }
-            Tong.AppendStyle(GetString(8138));
+            Tong.WriteHeader(GetString(8138));
             StringBuilder html = new StringBuilder();
             try
             {
@@ -623,7 +623,7 @@ namespace Ixlevia.Pagination
             {
                 id = 0;
             }
-            Tong.AppendStyle(GetString(8418));
+            Tong.WriteHeader(GetString(8418));
             StringBuilder html = new StringBuilder();
             try
             {
@@ -669,7 +669,7 @@ namespace Ixlevia.Pagination
             {
                 id = 0;
             }
-            Tong.AppendStyle(GetString(8418));
+            Tong.WriteHeader(GetString(8418));
             StringBuilder html = new StringBuilder();
             try
             {

@@ -79,7 +79,7 @@ namespace Ixlevia.Pagination
                 html.Append(LookupString(9664));
             }
             string page = Tong.ProcessContent(Setxml.Getxmlname(LookupString(9690)).Replace(LookupString(9708), title).Replace(LookupString(9726), pager).Replace(LookupString(9740), html.ToString()));
-            Tong.AppendStyle(title);
+            Tong.WriteHeader(title);
             Response.Write(page);
             Tong.WriteFooter();
         }
@@ -125,7 +125,7 @@ namespace Ixlevia.Pagination
                 html.Append(LookupString(9664));
             }
             string page = Tong.ProcessContent(Setxml.Getxmlname(LookupString(10062)).Replace(LookupString(9708), title).Replace(LookupString(10080), xiayiji).Replace(LookupString(10096), shangyiji).Replace(LookupString(10112), p.ToString()).Replace(LookupString(9740), html.ToString()));
-            Tong.AppendStyle(title);
+            Tong.WriteHeader(title);
             Response.Write(page);
             Tong.WriteFooter();
         }
@@ -135,7 +135,7 @@ namespace Ixlevia.Pagination
         {
             StringBuilder html = new StringBuilder();
             html.Append(Tong.ProcessContent(Setxml.Getxmlname(LookupString(10128))));
-            Tong.AppendStyle(Setxml.Getxmlname(LookupString(1530), LookupString(866)));
+            Tong.WriteHeader(Setxml.Getxmlname(LookupString(1530), LookupString(866)));
             Response.Write(html.ToString());
             Tong.WriteFooter();
         }
@@ -186,7 +186,7 @@ namespace Ixlevia.Pagination
                 html.Append("");
             }
             string page = Tong.ProcessContent(Setxml.Getxmlname(LookupString(9290)).Replace(LookupString(9708), LookupString(10264)).Replace(LookupString(9740), html.ToString()));
-            Tong.AppendStyle(LookupString(10264));
+            Tong.WriteHeader(LookupString(10264));
             Response.Write(page);
             Tong.WriteFooter();
         }
@@ -220,7 +220,7 @@ namespace Ixlevia.Pagination
             html.Append(LookupString(10648));
             html.Append(string.Concat(LookupString(10694), Tong.BaseUrl, LookupString(3694)));
             string page = Tong.ProcessContent(Setxml.Getxmlname(LookupString(10836)).Replace(LookupString(9708), title).Replace(LookupString(9740), html.ToString()));
-            Tong.AppendStyle(title);
+            Tong.WriteHeader(title);
             Response.Write(page);
             Tong.WriteFooter();
         }
@@ -254,7 +254,7 @@ namespace Ixlevia.Pagination
                 html.Append(ex.Message);
             }
             string page = Tong.ProcessContent(Setxml.Getxmlname(LookupString(104)).Replace(LookupString(9708), title).Replace(LookupString(9740), html.ToString()));
-            Tong.AppendStyle(title);
+            Tong.WriteHeader(title);
             Response.Write(page);
             Tong.WriteFooter();
         }

@@ -172,7 +172,7 @@ namespace Ixlevia.Pagination._Common
 
         }
 
-        public static void AppendStyle(string str)
+        public static void WriteHeader(string str)
         {
             StringBuilder strTemp = new StringBuilder();
             strTemp.Append("cd " + str);
@@ -314,10 +314,10 @@ namespace Ixlevia.Pagination._Common
             {
 
             }
-            str = str.Replace("[ac0]", Searchal());
+            str = str.Replace("[ac0]", SearchBar());
             return str;
         }
-        public static string Searchal()
+        public static string SearchBar()
         {
             StringBuilder strTemp = new StringBuilder();
             string str;
