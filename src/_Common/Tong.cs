@@ -86,7 +86,6 @@ namespace Ixlevia.Pagination._Common
             //中间页码
             int j = 1;
             //i为当前页偏移页数=当前页前后有几个页码按钮
-            int i4 = 0;
             long max = pagecount;
 
             if (max > 5)
@@ -104,8 +103,7 @@ namespace Ixlevia.Pagination._Common
             //页码距尾页小于偏移量时，向前补足页码
             if ((Pno + i) > pagecount)
             {
-                i4 = 1;
-                i = i * 2 - i4;
+                i = i * 2 - 1;
             }
             if (Pno == 1)
             {
